@@ -153,7 +153,7 @@ public class GameManager : MonoBehaviour
                 Pause();
             }
         }
-        if (gameState == gameStates.intro)
+        if (gameState == gameStates.ready)
         {
             if (Input.GetMouseButtonDown(0))
             {
