@@ -75,7 +75,7 @@ public class Player : MonoBehaviour
         axisInput.x = Input.GetAxis("Mouse X");
         axisInput.y = Input.GetAxis("Mouse Y");
         // deltaTime is zero while time is stopped, so the division runs only when time is running.
-        if(Time.timeScale != 0){
+        if(Time.deltaTime != 0){
             // Scales the per-frame delta to a 50 fps frame: at 100 fps (deltaTime 0.01) the delta
             // is doubled.
             axisInput = (axisInput / Time.deltaTime) * 0.02f;
