@@ -23,7 +23,7 @@ public class Game
     Slider senstivitySlider;
     Toggle aoToggle, ssrToggle;
     Image multiRing;
-    CanvasGroup overGroup;
+    CanvasGroup hudGroup, overGroup;
     PostProcessingProfile profile;
     PlayableGraph timeline;
 
@@ -72,8 +72,8 @@ public class Game
 
         var playerObject = Body("Player", "Player", 1, 0, true);
         var racket = Child(playerObject, "Racket", new Vector3(0.6f, 0.5f, 0));
-        Set(Child(playerObject, "Ribbon", new Vector3(0, 1.5f, -0.5f)).gameObject.AddComponent<Jiggle>(),
-            ("parent", playerObject.transform), ("maxDistance", 1f), ("accByDistance", 10f), ("velocityLose", 0.9f));
+        Set(Child(playerObject, "Ribbon", new Vector3(0, 0.5f, -0.5f)).gameObject.AddComponent<Jiggle>(),
+            ("parent", playerObject.transform), ("maxDistance", 1f), ("accByDistance", 1f), ("velocityLose", 0.9f));
         var player = Set(playerObject.AddComponent<Player>(), ("ballPoint", Child(playerObject, "BallPoint", new Vector3(0, 0.5f, 1.2f))),
             ("racketAnimator", racket.gameObject.AddComponent<Animator>()), ("racketTrail", racket.gameObject.AddComponent<TrailRenderer>()),
             ("waveHitParticle", Blank("WaveHitParticle")), ("deadParticle", Blank("PlayerDeadParticle")), ("readyParticle", Blank("ReadyParticle")),
@@ -101,7 +101,8 @@ public class Game
         // The scene's UI.
         var canvas = Add<Canvas>("Canvas");
         var canvasHUD = Add<Canvas>("CanvasHUD");
-        canvasHUD.gameObject.AddComponent<CanvasGroup>().alpha = 0;
+        hudGroup = canvasHUD.gameObject.AddComponent<CanvasGroup>();
+        hudGroup.alpha = 0;
         var canvasOver = Add<Canvas>("CanvasOver");
         overGroup = canvasOver.gameObject.AddComponent<CanvasGroup>();
         overGroup.alpha = 0;
@@ -301,7 +302,7 @@ public class Game
             $"enemies={Object.FindObjectsOfType<Enemy>().Length} bullets={Object.FindObjectsOfType<Bullet>().Length} paused={manager.isPausing} " +
             FormattableString.Invariant($"timeScale={Time.timeScale} cursor={(Cursor.visible ? "visible" : "hidden")},{Cursor.lockState} sens={senstivityText.text} ") +
             $"ao={profile.ambientOcclusion.enabled} ssr={profile.screenSpaceReflection.enabled} dof={profile.depthOfField.enabled} " +
-            $"targets={ProCamera2D.Instance.CameraTargets.Count}";
+            $"targets={ProCamera2D.Instance.CameraTargets.Count} intro={manager.intro.activeSelf} hud={hudGroup.alpha}";
         return overGroup.alpha == 1 ? status + $" over={overScoreText.text}/{overHighScoreText.text}" : status;
     }
 }
