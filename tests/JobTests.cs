@@ -46,13 +46,17 @@ public class JobTests : Play
     public void Job04_BallFlight()
     {
         StartPlay();
-        var enemy = PlaceEnemy(new Vector3(0, 0, 0));
-        Throw(new Vector3(0, 0.25f, -3), new Vector3(0, 0, 30));
+        var ball = Manager.CurrentBall.GetComponent<Rigidbody>();
+        Throw(new Vector3(0, 10, -14.5f), new Vector3(0, 0, 30));
         game.Frame();
-        Assert.Equal(29.8f, Manager.CurrentBall.GetComponent<Rigidbody>().velocity.z, 2);
-        Assert.True(Count("HitWallParticle(Clone)") > 0);
-        Do("wait 0.2");
+        Assert.Equal(29.8f, ball.velocity.z, 2);
+        Do("wait 1.1");
+        Assert.Equal(20, ball.velocity.z, 2);
+        var enemy = PlaceEnemy(new Vector3(0, 0, 0));
+        Throw(new Vector3(0, 0.25f, -3), new Vector3(0, 0, 10));
+        Do("wait 0.3");
         Assert.True(enemy == null);
+        Assert.True(Count("HitWallParticle(Clone)") > 0);
         Throw(new Vector3(0, 0.25f, -13), new Vector3(0, 0, -10));
         Do("wait 0.5");
         Assert.Equal("2", Status("hearts"));
@@ -63,6 +67,7 @@ public class JobTests : Play
     {
         StartPlay(guns: true);
         var enemy = All<Enemy>()[0];
+        enemy.transform.rotation = Quaternion.identity;
         var start = enemy.transform.position;
         while (All<Bullet>().Length == 0)
         {
@@ -85,6 +90,11 @@ public class JobTests : Play
         Assert.Equal(-8, bullet.GetComponent<Rigidbody>().velocity.x, 3);
         Do("wait 2.5");
         Assert.True(bullet == null);
+        // No heart is lost to a bullet that touches the player during a swing.
+        Manager.canBackBullet = false;
+        Fire(new Vector3(-2, 0.5f, -10), Vector3.right);
+        Do("wait 0.1", "click", "wait 0.4");
+        Assert.Equal("3", Status("hearts"));
         Fire(new Vector3(-2, 0.5f, -10), Vector3.right);
         Do("wait 0.5");
         Assert.Equal("2", Status("hearts"));
