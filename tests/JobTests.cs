@@ -144,19 +144,13 @@ public class JobTests : Play
     public void Job09_Waves()
     {
         StartPlay();
-        foreach (var enemy in All<Enemy>())
-        {
-            enemy.Damage(10);
-        }
+        ClearWave();
         Do("wait 0.2");
         Assert.Equal("3", Status("enemies"));
         Manager.timer = 0.01f;
         Do("wait 0.1");
         Assert.Equal("6", Status("enemies"));
-        foreach (var enemy in All<Enemy>())
-        {
-            enemy.Damage(10);
-        }
+        ClearWave();
         Do("wait 0.2");
         Assert.Equal(("over", "0"), (Status("state"), Status("enemies")));
     }

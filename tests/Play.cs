@@ -60,6 +60,14 @@ public abstract class Play
         return bullet;
     }
 
+    protected static void ClearWave()
+    {
+        foreach (var enemy in All<Enemy>())
+        {
+            enemy.Damage(10);
+        }
+    }
+
     protected static Enemy PlaceEnemy(Vector3 position)
     {
         var enemy = All<Enemy>()[0];

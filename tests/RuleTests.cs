@@ -95,10 +95,7 @@ public class RuleTests : Play
         StartPlay();
         for (int wave = 0; wave < 2; wave++)
         {
-            foreach (var enemy in All<Enemy>())
-            {
-                enemy.Damage(10);
-            }
+            ClearWave();
             Do("wait 0.2");
         }
         Assert.Equal("2", Status("enemies"));
