@@ -79,13 +79,14 @@ namespace UnityEngine
                 body.transform.position += body.velocity * dt;
             }
             var colliders = Colliders().ToList();
+            var bodies = colliders.Select(Body).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody bodyA = Body(a), bodyB = Body(b);
+                    Rigidbody bodyA = bodies[i], bodyB = bodies[j];
                     Vector3 minA = a.Min, maxA = a.Max, minB = b.Min, maxB = b.Max, overlap = default;
                     for (int k = 0; k < 3; k++)
                     {
