@@ -197,9 +197,11 @@ public class GameManager : MonoBehaviour
         {
             RaycastHit hit = new RaycastHit();
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-            // The raycast result goes unchecked; a miss leaves hit.point at zero.
-            Physics.Raycast(ray, out hit, 400, LayerManager.GroundLayer);
-            player.SetTatgetPosition(hit.point);
+            // A miss leaves the target where it was.
+            if (Physics.Raycast(ray, out hit, 400, LayerManager.GroundLayer))
+            {
+                player.SetTatgetPosition(hit.point);
+            }
         }
         if (invincibleTimer > 0)
         {
@@ -239,11 +241,13 @@ public class GameManager : MonoBehaviour
         if (health > 0 && invincibleTimer <= 0 && gameState == gameStates.playering)
         {
             invincibleTimer = invincibleTime;
-            health -= _damage;
-            // After subtracting, health indexes the heart to remove. Damage above 1 leaves hearts
-            // in place, and could drive health below zero.
-            Instantiate(heartBreakParticle, hearts[health].transform.position, hearts[health].transform.rotation);
-            Destroy(hearts[health]);
+            // Each point of damage removes the last remaining heart; health stops at zero.
+            for (int i = 0; i < _damage && health > 0; i++)
+            {
+                health--;
+                Instantiate(heartBreakParticle, hearts[health].transform.position, hearts[health].transform.rotation);
+                Destroy(hearts[health]);
+            }
             Instantiate(playerDamageParticle, player.transform.position + Vector3.up*0.5f, player.transform.rotation);
             ProCamera2DShake.Instance.Shake("HitShake");
             if (health <= 0)

@@ -167,7 +167,7 @@ public class JobTests : Play
         for (int i = 0; i < 2; i++)
         {
             Do("wait 1.1");
-            Manager.Damage(1);
+            Manager.Damage(i + 1);
         }
         game.Frame();
         Assert.Equal(("over", "0", "40/40", "0"), (Status("state"), Status("hearts"), Status("over"), Status("hud")));
