@@ -200,7 +200,7 @@ public class GameManager : MonoBehaviour
             // A miss leaves the target where it was.
             if (Physics.Raycast(ray, out hit, 400, LayerManager.GroundLayer))
             {
-                player.SetTatgetPosition(hit.point);
+                player.SetTargetPosition(hit.point);
             }
         }
         if (invincibleTimer > 0)

@@ -32,7 +32,7 @@ public class Player : MonoBehaviour
     bool charged = true;
 
     public Transform BallPoint { get { return ballPoint; } }
-    public void SetTatgetPosition(Vector3 pos){ targetPosition = pos; }
+    public void SetTargetPosition(Vector3 pos){ targetPosition = pos; }
 
     void Start()
     {
