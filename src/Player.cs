@@ -63,7 +63,7 @@ public class Player : MonoBehaviour
             // Clamping lands on exactly 0, which the equality checks here and at the swing start
             // rely on.
             collisionTimer = Mathf.Clamp(collisionTimer - Time.deltaTime, 0, collisionTime);
-            Waveing();
+            Waving();
             if(collisionTimer == 0){
                 racketTrail.Clear();
                 racketTrail.enabled = false;
@@ -91,7 +91,7 @@ public class Player : MonoBehaviour
         waveAudioSource.Play();
     }
 
-    void Waveing(){
+    void Waving(){
         if(charged && (GameManager.Instance.canBackBullet || GameManager.Instance.canDestroyBullet)){
             racketCheckLayer = GameManager.Instance.LayerManager.BallLayer | GameManager.Instance.LayerManager.BulletLayer;
         }else{
