@@ -14,28 +14,28 @@ public class Jiggle : MonoBehaviour
     [Range(0,1)]
     public float velocityLose;
     Vector3 velocity;
-    Vector3 relativePostion;
-    Vector3 lastFramePostion;
+    Vector3 relativePosition;
+    Vector3 lastFramePosition;
     Vector3 targetPosition;
 
     // Start is called before the first frame update
     void Start()
     {
-        lastFramePostion = transform.position;
+        lastFramePosition = transform.position;
         startRelativePosition = transform.position - parent.position;
     }
 
     // Update is called once per frame
     void Update()
     {
-        relativePostion = lastFramePostion - parent.position;
-        offset = relativePostion - startRelativePosition;
+        relativePosition = lastFramePosition - parent.position;
+        offset = relativePosition - startRelativePosition;
         // The pull grows with displacement and isn't scaled by deltaTime, so stiffness depends on
         // frame rate.
         velocity += -offset * accByDistance ;
         // With velocityLose 0.5 at 60 fps, about 0.8% of velocity is lost each frame.
         velocity *= (1-velocityLose * Time.deltaTime);
-        targetPosition = lastFramePostion + velocity * Time.deltaTime;
+        targetPosition = lastFramePosition + velocity * Time.deltaTime;
         if ((targetPosition - parent.position).magnitude > maxDistance)
         { 
             targetPosition = parent.position + (targetPosition - parent.position).normalized * maxDistance;
@@ -44,6 +44,6 @@ public class Jiggle : MonoBehaviour
             velocity = Vector3.zero;
         }
         transform.position = targetPosition;
-        lastFramePostion = transform.position;
+        lastFramePosition = transform.position;
     }
 }
